@@ -211,7 +211,7 @@ public class Bullet : MonoBehaviour
         {
             if (!isPlayer)
             {
-                if ((player.transform.position - transform.position + transform.forward*1.5f).magnitude < homingDist)
+                if ((player.transform.position - transform.position - transform.forward*1.5f).magnitude < homingDist)
                 {
                     closestEnemy = player;
                 }
