@@ -1,3 +1,7 @@
+/*
+ * Graphics helpers for the post-processing code. Destroy removes an object that it made, such as
+ * the materials MaterialFactory caches.
+ */
 namespace UnityEngine.PostProcessing
 {
     public static class GraphicsUtils
