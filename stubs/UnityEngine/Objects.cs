@@ -88,7 +88,7 @@ namespace UnityEngine
             if (InScene && Active != was) Engine.Activate(this, value);
         }
 
-        static IEnumerable<GameObject> Live => Engine.objects.Where(g => g.InScene && g.Active).ToList();
+        static IEnumerable<GameObject> Live => Engine.LiveObjects();
         public static GameObject Find(string name) => Live.FirstOrDefault(g => g.name == name);
         public static GameObject FindWithTag(string tag) => Live.FirstOrDefault(g => g.tag == tag);
         public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
