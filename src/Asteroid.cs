@@ -62,17 +62,16 @@ public class Asteroid : MonoBehaviour
         {
             if (!smaller)
             {
-                // Pieces go under the same parent and are placed from the prefab's own transform
-                // relative to that parent, not at this asteroid's position.
-                GameObject t_astroid = Instantiate(asteroid, transform.parent);
+                // Pieces go under the same parent, at this asteroid's position and rotation.
+                GameObject t_astroid = Instantiate(asteroid, transform.position, transform.rotation, transform.parent);
                 // smaller is set right after Instantiate, before the copy's Start runs, so Start
                 // skips the large random scale and the piece never splits again.
                 t_astroid.GetComponent<Asteroid>().smaller = true;
                 t_astroid.transform.localScale = new Vector3(Random.Range(0.05f, 0.1f), Random.Range(0.05f, 0.1f), Random.Range(0.05f, 0.1f));
-                t_astroid = Instantiate(asteroid, transform.parent);
+                t_astroid = Instantiate(asteroid, transform.position, transform.rotation, transform.parent);
                 t_astroid.GetComponent<Asteroid>().smaller = true;
                 t_astroid.transform.localScale = new Vector3(Random.Range(0.05f, 0.1f), Random.Range(0.05f, 0.1f), Random.Range(0.05f, 0.1f));
-                t_astroid = Instantiate(asteroid, transform.parent);
+                t_astroid = Instantiate(asteroid, transform.position, transform.rotation, transform.parent);
                 t_astroid.GetComponent<Asteroid>().smaller = true;
                 t_astroid.transform.localScale = new Vector3(Random.Range(0.05f, 0.1f), Random.Range(0.05f, 0.1f), Random.Range(0.05f, 0.1f));
             }

@@ -4,7 +4,7 @@ public class BatteryBar : MonoBehaviour
 {
     float maxBattery;
 
-    private void Awake()
+    private void OnEnable()
     {
         Player.batteryChargeChanged += SetBatteryBar;
         maxBattery = Player.maxBattery;

@@ -190,7 +190,7 @@ public class Bullet : MonoBehaviour
                 else
                 {
                     
-                    GetComponent<Rigidbody>().AddForce(-GetComponent<Rigidbody>().velocity * 2);
+                    GetComponent<Rigidbody>().AddForce(-GetComponent<Rigidbody>().velocity * 2, ForceMode.VelocityChange);
                 }
             }
         }

@@ -4,7 +4,7 @@ public class HealthBar : MonoBehaviour
 {
     float maxHealth;
 
-    private void Awake()
+    private void OnEnable()
     {
         Player.healthChanged += SetHealthBar;
         maxHealth = Player.maxHealth;

@@ -64,6 +64,7 @@ public class Player : MonoBehaviour
 
         if (battery <= 0)
         {
+            alive = false;
             Died();
         }
     }

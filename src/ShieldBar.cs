@@ -4,7 +4,7 @@ public class ShieldBar : MonoBehaviour
 {
     float maxShield;
 
-    private void Awake()
+    private void OnEnable()
     {
         Player.shieldChanged += SetShieldBar;
         maxShield = Player.maxShield;

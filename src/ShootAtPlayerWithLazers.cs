@@ -1,7 +1,7 @@
 /*
  * Fires volleys of bullets from nine muzzle transforms. Update compares the player's distance with
- * the bullet prefab's range. While the player is beyond that range it calls InvokeRepeating for
- * the three volley methods; within range it cancels them. Each volley instantiates three bullets
+ * the bullet prefab's range. While the player is within that range it calls InvokeRepeating once
+ * for the three volley methods; beyond range it cancels them. Each volley instantiates three bullets
  * at its own muzzles and reparents them under the object tagged Bullets. It then either gives them
  * a direction from this object's facing or pushes their rigidbodies. Objects tagged Player and
  * Bullets must exist when these run.
@@ -46,7 +46,7 @@ public class ShootAtPlayerWithLazers : MonoBehaviour
         {
             isShooting = false;
         }
-        if (isShooting == false)
+        if (isShooting == true && !IsInvoking("ShootLazers1"))
         {
             // The first volleys come 0.5 s (ShootLazers1), 0.25 s (ShootLazers2) and 1 s
             // (ShootLazers3) after scheduling. Each then repeats once per second, so the three
@@ -55,7 +55,7 @@ public class ShootAtPlayerWithLazers : MonoBehaviour
             InvokeRepeating("ShootLazers2", .25f, 1f);
             InvokeRepeating("ShootLazers3", 1f, 1f);
         }
-        if(isShooting == true)
+        if(isShooting == false)
         {
             // CancelInvoke with a method name removes every pending repeat of that method on this
             // component.

@@ -24,7 +24,7 @@ public class SpawnOnDeath : MonoBehaviour
             foreach (GameObject go in spawnThese)
             {
 
-                Instantiate(go, transform);
+                Instantiate(go, transform.position, transform.rotation);
 
             }
         }

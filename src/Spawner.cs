@@ -36,8 +36,9 @@ public class Spawner : MonoBehaviour
             t_entity.transform.position = transform.position;
             // Random.value is 0–1, so each axis of the force is between 0 and 100. The spawned
             // prefab must have a Rigidbody.
-            t_entity.GetComponent<Rigidbody>().AddForce(new Vector3(Random.value * 20, 0, Random.value * 20) * 5);
-            t_entity.transform.rotation = Quaternion.LookRotation(t_entity.GetComponent<Rigidbody>().velocity);
+            Vector3 t_push = new Vector3(Random.value * 20, 0, Random.value * 20) * 5;
+            t_entity.GetComponent<Rigidbody>().AddForce(t_push);
+            t_entity.transform.rotation = Quaternion.LookRotation(t_push);
             spawnTimer = Time.time + spawnRate;
         }
         

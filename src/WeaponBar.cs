@@ -10,6 +10,11 @@ public class WeaponBar : MonoBehaviour
         PlayerController.weaponChanged += ChangeWeaponImage;
     }
 
+    void OnDestroy()
+    {
+        PlayerController.weaponChanged -= ChangeWeaponImage;
+    }
+
     // Update is called once per frame
     void Update()
     {

@@ -87,7 +87,7 @@ public class BulletTests : SceneTest
         Engine.Step(0.02f);
         Assert.True(bullet);
         Assert.Equal(0.6f, shield.anchorMax.x, 2);
-        Assert.Equal(16 * 0.96f, bullet.GetComponent<Rigidbody>().velocity.z, 2);
+        Assert.Equal(-16, bullet.GetComponent<Rigidbody>().velocity.z, 2);
 
         bullet.transform.position = enemy.transform.position;
         Engine.Step(0.02f);

@@ -93,9 +93,9 @@ public class EnemyTests : SceneTest
     }
 
     [Fact]
-    public void LaserVolleysAreScheduledWhileThePlayerIsBeyondRangeAndCancelledWithin()
+    public void LaserVolleysAreScheduledOnceWhileThePlayerIsWithinRangeAndCancelledBeyond()
     {
-        var player = Ship(new Vector3(0, 0, 100), solid: false);
+        var player = Ship(new Vector3(0, 0, 10), solid: false);
         var emitter = Make("Lasers", "Enemy");
         var lasers = emitter.AddComponent<ShootAtPlayerWithLazers>();
         lasers.bulletType = BulletPrefab().gameObject;
@@ -116,8 +116,9 @@ public class EnemyTests : SceneTest
         Assert.Contains(bullets, b => b.transform.position.x == 0 && b.transform.forward.z > 0.999f);
         Assert.Contains(bullets, b => b.transform.position.x > 6.5f && b.transform.position.x < 7.5f && b.GetComponent<Rigidbody>().velocity.x > 0);
         Assert.Contains(bullets, b => b.transform.position.x > 7.5f && b.GetComponent<Rigidbody>().velocity.x < 0);
+        Assert.Equal(9, bullets.Length);
 
-        player.transform.position = new Vector3(0, 0, 10);
+        player.transform.position = new Vector3(0, 0, 100);
         Engine.Step(1 / 60f);
         int count = Count("Bullet");
         Engine.Run(1);
@@ -147,6 +148,8 @@ public class EnemyTests : SceneTest
         rock.AddComponent<Rigidbody>();
         Make("Spawner").AddComponent<Spawner>().entity = rock;
         Engine.Run(6);
-        Assert.Equal(2, Count("Obstacle"));
+        var rocks = GameObject.FindGameObjectsWithTag("Obstacle");
+        Assert.Equal(2, rocks.Length);
+        Assert.All(rocks, r => Assert.True(Vector3.Distance(r.GetComponent<Rigidbody>().velocity.normalized, r.transform.forward) < 1e-3f));
     }
 }

@@ -99,6 +99,9 @@ public class ShipTests : SceneTest
     [Fact]
     public void PickupsChargeHealShieldAndSwapTheWeapon()
     {
+        // A weapon bar of an earlier scene, gone before this one's weapon pickup.
+        UnityEngine.Object.Destroy(Make("OldWeaponBar").AddComponent<WeaponBar>().gameObject);
+        Engine.Step(1 / 60f);
         var controller = Controls(Ship());
         var player = controller.GetComponent<Player>();
         RectTransform health = Bar<HealthBar>(), shield = Bar<ShieldBar>(), battery = Bar<BatteryBar>();

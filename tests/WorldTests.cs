@@ -33,11 +33,13 @@ public class WorldTests : SceneTest
         asteroid.TakeDamage(49);
         Engine.Step(1 / 60f);
         Assert.Equal(1, Count("Obstacle"));
+        Vector3 at = asteroid.transform.position;
         asteroid.TakeDamage(1);
         Engine.Step(1 / 60f);
         var pieces = GameObject.FindGameObjectsWithTag("Obstacle").Select(p => p.GetComponent<Asteroid>()).ToList();
         Assert.Equal(3, pieces.Count);
         Assert.All(pieces, p => Assert.True(p.smaller && p.transform.localScale.x < 0.1f));
+        Assert.All(pieces, p => Assert.True(Vector3.Distance(at, p.transform.position) < 0.5f));
 
         pieces[0].TakeDamage(50);
         Engine.Step(1 / 60f);
@@ -91,7 +93,7 @@ public class WorldTests : SceneTest
     {
         var wreck = Engine.Prefab("Wreck");
         wreck.tag = "PickUp";
-        var ship = Make("Ship").AddComponent<SpawnOnDeath>();
+        var ship = Make("Ship", at: new Vector3(3, 0, 4)).AddComponent<SpawnOnDeath>();
         ship.spawnThese = new System.Collections.Generic.List<GameObject> { wreck, wreck };
         var other = Make("Other").AddComponent<SpawnOnDeath>();
         other.spawnThese = ship.spawnThese;
@@ -99,6 +101,7 @@ public class WorldTests : SceneTest
         UnityEngine.Object.Destroy(ship.gameObject);
         Engine.Step(1 / 60f);
         Assert.Equal(2, Count("PickUp"));
+        Assert.All(GameObject.FindGameObjectsWithTag("PickUp"), w => Assert.Equal(new Vector3(3, 0, 4), w.transform.position));
 
         SceneManagement.sceneChange = true;
         UnityEngine.Object.Destroy(other.gameObject);

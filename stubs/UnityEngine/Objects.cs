@@ -23,9 +23,17 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => Place(original, parent, null);
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
+            Instantiate(original, position, rotation, null);
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
+            Place(original, parent, t => { t.position = position; t.rotation = rotation; });
+
+        static T Place<T>(T original, Transform parent, Action<Transform> place) where T : Object
         {
-            GameObject copy = Engine.Copy(original as GameObject ?? (original as Component).gameObject, parent);
+            GameObject copy = Engine.Copy(original as GameObject ?? (original as Component).gameObject, parent, place);
             return original is GameObject ? copy as T : copy.GetComponent(original.GetType()) as T;
         }
 
@@ -100,7 +108,8 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public string tag => gameObject.tag;
-        public T GetComponent<T>() => gameObject.GetComponent<T>();
+        // As in the engine, a destroyed component can no longer be used.
+        public T GetComponent<T>() => destroyed ? throw new InvalidOperationException(GetType().Name + " has been destroyed") : gameObject.GetComponent<T>();
     }
 
     public class Behaviour : Component
@@ -131,6 +140,8 @@ namespace UnityEngine
             timers.Add(new Timer { method = methodName, due = Engine.now + time, rate = repeatRate });
 
         public void CancelInvoke(string methodName) => timers.RemoveAll(t => t.method == methodName);
+
+        public bool IsInvoking(string methodName) => timers.Any(t => t.method == methodName);
 
         public void StartCoroutine(string methodName) => Begin(Engine.Call(this, methodName));
         public void StartCoroutine(string methodName, object value) => Begin(Engine.Call(this, methodName, value));
