@@ -200,7 +200,7 @@ public class Bullet : MonoBehaviour
     {
         if(explosion != null)
         {
-            ParticleSystem boom = Instantiate(explosion, GameObject.FindGameObjectWithTag("PickUps").transform) as ParticleSystem;
+            ParticleSystem boom = Instantiate(explosion, GameObject.FindGameObjectWithTag("PickUps").transform);
             boom.transform.position = gameObject.transform.position;
         }
     }
@@ -218,14 +218,14 @@ public class Bullet : MonoBehaviour
             }
             if (isPlayer)
             {
-                GameObject go = FindClosestEnemy();
+                FindClosestEnemy();
             }
         }
         else if((closestEnemy.transform.position - transform.position).magnitude <= range)
         {
-            transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(closestEnemy.transform.position - transform.transform.position), Time.deltaTime * 40);
+            transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(closestEnemy.transform.position - transform.position), Time.deltaTime * 40);
             gameObject.GetComponent<Rigidbody>().AddForce((closestEnemy.transform.position - transform.position) * 8, ForceMode.Force);
-            gameObject.GetComponent<Rigidbody>().velocity = Vector3.ClampMagnitude(gameObject.GetComponent<Rigidbody>().velocity, (closestEnemy.transform.position - transform.transform.position).magnitude + maxVelocity);
+            gameObject.GetComponent<Rigidbody>().velocity = Vector3.ClampMagnitude(gameObject.GetComponent<Rigidbody>().velocity, (closestEnemy.transform.position - transform.position).magnitude + maxVelocity);
         }
         
     }

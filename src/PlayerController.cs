@@ -167,7 +167,7 @@ public class PlayerController : MonoBehaviour
         Vector3 dir = transform.position - directionHelper.transform.position;
         GameObject bullet;
 
-        bullet = Instantiate(bulletType) as GameObject;
+        bullet = Instantiate(bulletType);
         bullet.transform.SetParent(GameObject.FindWithTag("Bullets").transform);
         if (bullet.GetComponent<Bullet>() != null)
         {
