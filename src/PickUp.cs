@@ -50,43 +50,43 @@ public class PickUp : MonoBehaviour
         // The integer Random.Range excludes its upper bound, so randChance is 1–99. A chance of 50
         // drops on 50 of the 99 rolls, 0 never drops, and 99 or more always drops.
         int randChance = Random.Range(1, 100);
-        int t_shopCost = 0;
+        int t_chance = 0;
 
         // Prefabs are matched by reference in field order. An unmatched object keeps a chance of 0
         // and never drops. If two fields hold the same prefab, the first field's chance is used.
         if (healthPack == o)
         {
-            t_shopCost = healthChance;
+            t_chance = healthChance;
         }
         else if (bullet1 == o)
         {
-            t_shopCost = bulletChance;
+            t_chance = bulletChance;
         }
         else if (hammerMissile == o)
         {
-            t_shopCost = hammerChance;
+            t_chance = hammerChance;
         }
         else if (fuelPack == o)
         {
-            t_shopCost = fuelChance;
+            t_chance = fuelChance;
         }
         else if (shieldPack == o)
         {
-            t_shopCost = shieldChance;
+            t_chance = shieldChance;
         }
         else if (viperMissile == o)
         {
-            t_shopCost = viperChance;
+            t_chance = viperChance;
         }
         else if (plasmaCannon == o)
         {
-            t_shopCost = plasmaChance;
+            t_chance = plasmaChance;
         }
         else if (lazerCannon == o)
         {
-            t_shopCost = lazerChance;
+            t_chance = lazerChance;
         }
-        return randChance <= t_shopCost;
+        return randChance <= t_chance;
     }
 
     private void OnDestroy()
