@@ -15,11 +15,11 @@ public class Player : MonoBehaviour
     Color shaderColor;
 
     bool shieldIsWindingDown;
-    float battery = 100;
-    float health = 100;
+    float battery = maxBattery;
+    float health = maxHealth;
     float dischargeRate = 3;
     bool alive = true;
-    float shield = 50;
+    float shield = maxShield;
     float shieldRegRate = 3;
     public GameObject deathDialog;
     public float batteryExtraDrain;
